@@ -1,0 +1,8 @@
+using VAIOCareToolkit.WcfHelper;
+
+namespace MetricsBL.MetricsWCF
+{
+    public class MetricsHost : AgentWcfHost<Metrics, IMetricsServiceContract>
+    {
+    }
+}
