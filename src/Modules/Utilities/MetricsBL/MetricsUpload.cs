@@ -164,6 +164,10 @@ namespace MetricsBL
                     DeleteIntelReports();
                     _formattedDateTime = MetricsUtility.FormatDate(_currentDateTime);
 
+                    if (_highPrivilegeCommonFunc == null)
+                    {
+                        _highPrivilegeCommonFunc = AppCore.ApplicationService.GetInstanceOf<IHighPrivilegeCommonFunc>();
+                    }
                     _highPrivilegeCommonFunc.SetRegistryValue("DisableMetrics", _formattedDateTime);
                     return false;
                 }

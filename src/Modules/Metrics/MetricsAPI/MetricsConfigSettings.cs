@@ -1,0 +1,7 @@
+namespace MetricsAPI
+{
+    public class MetricsConfigSettings
+    {
+        public bool EnablePerfMetricsCollection { get; set; }
+    }
+}
