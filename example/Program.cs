@@ -82,6 +82,7 @@ namespace Example
             {
                 host.Close();
             }
+            container.Dispose();
             return 0;
         }
     }

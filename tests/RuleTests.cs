@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml.Linq;
 using MetricsAPI;
 using MetricsBL;
 using MetricsBL.MetricsWCF;
@@ -78,11 +79,12 @@ namespace MetricsTests
             SetRegistry("UploadNow", "1");
             StartServer("disable");
             AddIntelReports(1);
-            Container.GetExportedValue<IMetricsLog>().UpdateMetricsFile();
+            LogAndReadKeys(new MetricEntry { ApplicationID = "VAIO Care" });
 
-            // Through the agent's Metrics service, which creates its own MetricsUpload.
+            // Through the agent's Metrics service, which creates its own MetricsUpload
+            // and saves Metrics.xml afresh, with the header only, as the call ends.
             Assert.False(new Metrics().TimeToUpload(DateTime.Now));
-            Assert.False(File.Exists(VCPathManager.MetricsFilePath));
+            Assert.Empty(XDocument.Load(VCPathManager.MetricsFilePath).Root.Elements());
             Assert.Empty(Directory.GetFiles(IntelReports));
             Assert.NotNull(VCCommonFunc.GetRegistryValue("DisableMetrics"));
         }

@@ -19,7 +19,7 @@ namespace MetricsBL
     /// </summary>
     [Export(typeof(IMetricsSaveUpload))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class MetricsUpload : MetricsBase, IMetricsSaveUpload
+    public class MetricsUpload : MetricsBase, IMetricsSaveUpload, IDisposable
     {
         private readonly string _fileName = VCPathManager.MetricsFilePath;
         readonly MetricsMethod.MetricsMethod _metricsMethod = new MetricsMethod.MetricsMethod();
@@ -44,7 +44,7 @@ namespace MetricsBL
             _metricsMethod.Initialize("VAIO Care", versionString, instance.GetRegionEnumValue().ToString(), instance.CultureFolder);
         }
 
-        ~MetricsUpload()
+        public void Dispose()
         {
             // The Metric.xml requires being saved one final time to save any
             // changes from the newly initialized default version to be saved to Metrics.xml

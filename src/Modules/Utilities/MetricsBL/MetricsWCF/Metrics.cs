@@ -11,14 +11,18 @@ namespace MetricsBL.MetricsWCF
 
         public void UploadMetrics(DateTime currentDateTime)
         {
-            var metricsUpload = new MetricsUpload();
-            metricsUpload.UploadMetrics(currentDateTime);
+            using (var metricsUpload = new MetricsUpload())
+            {
+                metricsUpload.UploadMetrics(currentDateTime);
+            }
         }
 
         public bool TimeToUpload(DateTime currentDateTime)
         {
-            var metricsUpload = new MetricsUpload();
-            return metricsUpload.TimeToUpload(currentDateTime);
+            using (var metricsUpload = new MetricsUpload())
+            {
+                return metricsUpload.TimeToUpload(currentDateTime);
+            }
         }
 
         #endregion
