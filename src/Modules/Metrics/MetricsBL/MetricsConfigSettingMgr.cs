@@ -17,7 +17,7 @@ namespace MetricsBL
         private const string ConfigurationFileName = @"Config\MetricsSetting.config";
         private const string SettingNodeName = "EnableMetricsCollect";
         private const string MetricsValue = "value";
-        readonly string _configFile = Path.Combine(VCPathManager.VCProgramDataPath, @"Config\MetricsSetting.config");
+        readonly string _configFile = Path.Combine(VCPathManager.VCProgramDataPath, ConfigurationFileName);
         private MetricsConfigSettings _configSetting = new MetricsConfigSettings();
         private MetricsConfigSettings _configSettingsTemp;
 
@@ -99,7 +99,7 @@ namespace MetricsBL
                 filePath = Path.Combine(_localSupport.GetLangPath(), ConfigurationFileName);
             }
 
-            var MetricsConfigSettings = new MetricsConfigSettings();
+            var settings = new MetricsConfigSettings();
 
             if (File.Exists(filePath))
             {
@@ -111,7 +111,7 @@ namespace MetricsBL
                     {
                         Directory.CreateDirectory(folder);
                     }
-                    File.Copy((filePath), _configFile);
+                    File.Copy(filePath, _configFile);
                 }               
 
                 StreamReader sr = new StreamReader(filePath);
@@ -125,8 +125,7 @@ namespace MetricsBL
                         if (reader.Name == SettingNodeName)
                         {
                             string value = reader[MetricsValue] ?? false.ToString();
-                            var temp = bool.Parse(value);
-                            MetricsConfigSettings.EnablePerfMetricsCollection = temp;
+                            settings.EnablePerfMetricsCollection = bool.Parse(value);
                         }
                     }
                     catch
@@ -139,9 +138,9 @@ namespace MetricsBL
             else
             {
                 //set defult configuration data 
-                MetricsConfigSettings.EnablePerfMetricsCollection = true;
+                settings.EnablePerfMetricsCollection = true;
             }
-            return MetricsConfigSettings;
+            return settings;
         }
 
         /// <summary>
@@ -149,7 +148,7 @@ namespace MetricsBL
         /// </summary>
         private MetricsConfigSettings ParseConfigurationFile()
         {
-            MetricsConfigSettings MetricsConfigSettings = new MetricsConfigSettings();
+            MetricsConfigSettings settings = new MetricsConfigSettings();
             if (File.Exists(_configFile))
             {
                 StreamReader sr = new StreamReader(_configFile);
@@ -163,8 +162,7 @@ namespace MetricsBL
                         {
 
                             string value = reader[MetricsValue] ?? false.ToString();
-                            var temp = bool.Parse(value);
-                            MetricsConfigSettings.EnablePerfMetricsCollection = temp;
+                            settings.EnablePerfMetricsCollection = bool.Parse(value);
                         }
                     }
                     catch
@@ -176,9 +174,9 @@ namespace MetricsBL
             }
             else
             {
-                MetricsConfigSettings= this.GetDefaultConfigurationSetting(true);
+                settings = this.GetDefaultConfigurationSetting(true);
             }
-            return MetricsConfigSettings;
+            return settings;
         }
 
         /// <summary>
