@@ -22,7 +22,7 @@ namespace MetricsBL
                         // US region = 5388 is always ON
                         if (5388 != numericalRegion)
                         {
-                            _MetricsEnabled = (bool?)settings.EnablePerfMetricsCollection;
+                            _MetricsEnabled = settings.EnablePerfMetricsCollection;
                             Utilities.LogInformation("MetricsBL.MetricsCommon.MetricsEnabled", "Not US Region, Metrics Enabled pulled from Metrics Config Settings");
                         }
                         else

@@ -26,8 +26,8 @@ namespace MetricsBL
         private IMetricEntry _metricEntry;
         readonly MetricsMethod.MetricsMethod _metricsMethod = new MetricsMethod.MetricsMethod();
 
-        private readonly System.Collections.Generic.List<string> _log = MetricsMethod.MetricsMethod.LOG;
-        private readonly System.Collections.Generic.List<string> _moreInfo = MetricsMethod.MetricsMethod.MoreInfo;
+        private readonly List<string> _log = MetricsMethod.MetricsMethod.LOG;
+        private readonly List<string> _moreInfo = MetricsMethod.MetricsMethod.MoreInfo;
         
         // The VC5.0 Metrics DLLs will throw file locking exceptions thrown repeatedly when saving metrics
         // dues to metric logs being made in quick sucsession.  Using a timer delays the file access

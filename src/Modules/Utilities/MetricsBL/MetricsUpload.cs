@@ -122,8 +122,7 @@ namespace MetricsBL
         }
         private static bool MetricsEnabled()
         {
-            var enabled = MetricsCommon.MetricsEnabled;
-            return enabled;
+            return MetricsCommon.MetricsEnabled;
         }
         private bool IsOldMetricsFile()
         {
